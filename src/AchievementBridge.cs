@@ -35,9 +35,11 @@ public class AchievementBridge : MonoBehaviour {
                         {
                             continue;
                         }
-                        // GetAchievement may return null for a saved ID no longer in the asset,
-                        // and that null is passed on.
-                        ReportAchievement(AchievementManager.GetAchievement(achs[i]));
+                        // Looked up in the asset itself: AchievementManager.GetAchievement would
+                        // run Init and sign in again from inside this callback. The lookup
+                        // returns null for a saved ID no longer in the asset, and
+                        // ReportAchievement skips that null.
+                        ReportAchievement(AchievementAsset.Instance.GetAchievement(achs[i]));
                     }
                 }
             }
@@ -49,12 +51,15 @@ public class AchievementBridge : MonoBehaviour {
 
     /// <summary>
     /// Progress defaults to 100, meaning fully unlocked; nothing is sent unless the local user is
-    /// signed in.
+    /// signed in, nor for a null achievement.
     /// </summary>
     public static void ReportAchievement(Achievement achievement, double progress = 100d) {
-        if (Social.localUser.authenticated)
+        if (Social.localUser.authenticated && achievement != null)
         {
-
+            Social.ReportProgress(achievement.AppleID, progress, (bool success) =>
+            {
+                Debug.Log("Achievement " + achievement.ID + (success ? " reported" : " not reported"));
+            });
         }
 	}
 }

@@ -245,8 +245,6 @@ public class SaveManager : MonoBehaviour
     /***** Achievements *****/
 
     protected static bool HasGUID(string[] array, string guid) {
-        // Init runs again here and reloads the file, dropping any unsaved changes in data.
-        Instance.Init ();
 		if (array == null || array.Length == 0 || string.IsNullOrEmpty(guid)) {
 			return false;
 		}
@@ -263,7 +261,6 @@ public class SaveManager : MonoBehaviour
 	/// time, and nothing here writes it to disk.
 	/// </summary>
 	protected static bool SaveGUID (ref string[] array, string guid) {
-		Instance.Init ();
 		if (string.IsNullOrEmpty (guid)) {
 			return false;
 		}
