@@ -83,7 +83,7 @@ public class ShiftPuzzle : MonoBehaviour
         Slide(cell);
         PlaceTiles();
 
-        for (int i = 0; i < gap; i++)
+        for (int i = 0; i < board.Length - 1; i++)
         {
             if (board[i] != i) return;
         }

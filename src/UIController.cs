@@ -322,7 +322,7 @@ public class UIController : MonoBehaviour {
                 ToggleZoom();
             }
         }
-        else if (!pinchZoomAvailable)
+        else if (!pinchZoomAvailable && Input.touchCount < 2)
             pinchZoomAvailable = true;
 
         // Without a two-finger pinch, targetZoom snaps back to one of exactly two sizes, half or
