@@ -56,7 +56,9 @@ public partial class Host
             switch (words[0])
             {
                 case "click":
-                    Headless.Click(string.Join(" ", words.Skip(1)));
+                    var name = string.Join(" ", words.Skip(1));
+                    if (GameObject.Find(name) == null) Console.WriteLine("No active object named " + name);
+                    Headless.Click(name);
                     Frames(1);
                     break;
                 case "key":
@@ -66,6 +68,7 @@ public partial class Host
                     UnityEngine.Input.SetHeld(words[1], false);
                     break;
                 case "mouse":
+                    if (words[1] != "down" && words[1] != "move" && words[1] != "up") throw new FormatException("down, move or up");
                     UnityEngine.Input.SetMousePosition(Number(words[2]), Number(words[3]));
                     if (words[1] != "move") UnityEngine.Input.SetHeld("mouse0", words[1] == "down");
                     Frames(1);

@@ -55,4 +55,17 @@ public class AchievementTests : GameTest
         Assert.Equal(new[] { "achievement.fox", "achievement.seal" }, Social.reported.Select(r => r.Key));
         Assert.Equal(new[] { "GONE", "FOX", "SEAL" }, SaveManager.GetAchievements());
     }
+
+    [Fact]
+    public void FinishingMapOneAfterUsingHelpDoesNotReportTheMapAchievement()
+    {
+        Start();
+        SaveManager.data.helpSystem.helpUsed = true;
+        Finish("Fox");
+        Finish("Owl");
+        Finish("Frog");
+        Assert.True(SaveManager.data.gameCompleted);
+        Assert.Equal(0, Reports("achievement.under_leaves"));
+        Assert.Equal(1, Reports("achievement.frog"));
+    }
 }

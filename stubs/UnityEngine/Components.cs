@@ -19,7 +19,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Escape, Space, Return,
+        None, Escape,
         A, D, S, W,
         LeftArrow, RightArrow, UpArrow, DownArrow
     }
@@ -23,7 +23,7 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    public enum EventType { MouseDown, MouseUp, ScrollWheel, Repaint, Layout }
+    public enum EventType { ScrollWheel, Repaint }
 
     public class Event
     {
@@ -37,7 +37,6 @@ namespace UnityEngine
     {
         static readonly HashSet<string> held = new HashSet<string>(), last = new HashSet<string>();
         static HashSet<string> down = new HashSet<string>(), up = new HashSet<string>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static Event nextScroll;
 
         internal static Event scroll;
@@ -56,7 +55,8 @@ namespace UnityEngine
 
         public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
 
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
+        /// <summary>No joystick or remote is attached here: every axis rests at 0.</summary>
+        public static float GetAxis(string axisName) { return 0f; }
 
         public static bool GetMouseButton(int button) { return held.Contains("mouse" + button); }
 
@@ -77,8 +77,6 @@ namespace UnityEngine
 
         public static void SetTouches(params Touch[] current) { touches = current; }
 
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-
         public static void Scroll(float dx, float dy) { nextScroll = new Event { type = EventType.ScrollWheel, delta = new Vector2(dx, dy) }; }
 
         internal static void BeginFrame()
@@ -97,7 +95,6 @@ namespace UnityEngine
             last.Clear();
             down.Clear();
             up.Clear();
-            axes.Clear();
             touches = new Touch[0];
             nextScroll = scroll = null;
         }
