@@ -68,7 +68,7 @@ public class DotsAnimation : MonoBehaviour {
             leafs[i].scaleTo(startDuration[i], randSize[i]);
 
         }
-        // Every grow tween lasts less than maxDuration, so the pulse starts once all are done.
+        // No grow tween lasts longer than maxDuration, so the pulse starts once all are done.
         Invoke("ActivationCompleted", maxDuration);
     }
 
