@@ -67,6 +67,7 @@ public class LevelTests : GameTest
         Assert.True(Get<AudioSource>("Owl unlock sound").isPlaying);
         Assert.NotNull(Find("Owl question mark"));
         Assert.Null(Find("Fox question mark"));
+        Assert.Equal("audioBackToMenuCompleted", MenuController.persistentAudio.clip.name);
     }
 
     [Fact]
@@ -93,7 +94,12 @@ public class LevelTests : GameTest
         Start();
         Finish("Fox");
         Finish("Owl");
+        var console = System.Console.Out;
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
         Finish("Frog");
+        System.Console.SetOut(console);
+        Assert.Contains("RateBox: Do you like the game?", output.ToString());
         Assert.True(SaveManager.data.gameCompleted);
         Assert.True(Clickable("Fox") && Clickable("Owl") && Clickable("Frog"));
         Assert.Null(Find("Frog question mark"));
