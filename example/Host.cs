@@ -221,7 +221,7 @@ public partial class Host
                 else field.SetValue(component, Convert.ChangeType(o[2], field.FieldType, invariant));
             }
             if (component.GetType().Namespace != null) continue;
-            foreach (var field in Fields(component.GetType()).Where(f => f.GetValue(component) == null))
+            foreach (var field in Serializer.Fields(component.GetType()).Where(f => f.DeclaringType.Namespace == null && f.GetValue(component) == null))
             {
                 var type = field.FieldType;
                 if (type == typeof(GameObject)) field.SetValue(component, Obj(field.Name, component.transform));
@@ -240,16 +240,5 @@ public partial class Host
         var component = go.AddComponent(type);
         built.Add(component);
         return component;
-    }
-
-    static IEnumerable<FieldInfo> Fields(Type type)
-    {
-        for (var t = type; t != null && t.Namespace == null; t = t.BaseType)
-        {
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsPublic || f.IsDefined(typeof(SerializeField))) yield return f;
-            }
-        }
     }
 }

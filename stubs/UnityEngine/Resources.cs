@@ -55,9 +55,9 @@ namespace UnityEngine
     }
 
     /// <summary>Unity's rule for what is serialized: public and [SerializeField] fields.</summary>
-    class Serializer : DefaultContractResolver
+    public class Serializer : DefaultContractResolver
     {
-        internal static IEnumerable<FieldInfo> Fields(Type type)
+        public static IEnumerable<FieldInfo> Fields(Type type)
         {
             for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
