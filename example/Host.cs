@@ -228,7 +228,7 @@ public partial class Host
                 else if (type == typeof(Transform)) field.SetValue(component, Obj(field.Name, component.transform).transform);
                 else if (type == typeof(Button)) field.SetValue(component, Btn(field.Name, component.transform));
                 else if (typeof(Component).IsAssignableFrom(type)) field.SetValue(component, AddByType(Obj(field.Name, component.transform), type));
-                else if (type == typeof(AudioClip) || type == typeof(Sprite) || type == typeof(RuntimeAnimatorController) || type == typeof(UnityEngine.Audio.AudioMixerSnapshot))
+                else if (type == typeof(AudioClip) || type == typeof(RuntimeAnimatorController))
                     field.SetValue(component, Resources.Load(field.Name, type));
             }
         }

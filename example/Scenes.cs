@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
 /// The scenes, built as their scene files would lay them out: the camera first, then

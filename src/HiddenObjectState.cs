@@ -1,5 +1,5 @@
 /// <summary>
-/// Saved state of one hidden object; NONE comes first, so a pair never recorded reads as NONE.
+/// Saved state of one hidden object; PlayerData reads a pair never recorded as NONE.
 /// </summary>
 public enum HiddenObjectState
 {

@@ -64,8 +64,6 @@ namespace UnityEngine
 
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
-
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
 
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
