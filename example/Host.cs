@@ -207,7 +207,7 @@ public partial class Host
     /// <summary>
     /// Ends a scene's building, as the scene file's values would: the command line's overrides,
     /// then a child for each component or GameObject field left empty, a placeholder for each
-    /// clip, sprite, animator controller or snapshot left empty.
+    /// clip or animator controller left empty.
     /// </summary>
     void Wire()
     {
