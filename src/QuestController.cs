@@ -25,11 +25,11 @@ public class QuestController : MonoBehaviour
 
     void Awake()
     {
-        // A second instance destroys its object but still replaces Instance and keeps running this
-        // Awake.
+        // A second instance destroys its object and leaves Instance to the first.
         if (Instance != null)
         {
             Destroy(gameObject);
+            return;
         }
         Instance = this;
 
@@ -142,10 +142,8 @@ public class QuestController : MonoBehaviour
                         for (int e = 0; e < quests[i].questAnimations.Count; e++)
                         {
                             quests[i].questAnimations[e].SetTrigger("questCompletedForce");
-                            // Runs once per animation, so onComplete fires as many times as the
-                            // quest has animations.
-                            GetQuestAssigner(quests[i].type).onComplete.Invoke();
                         }
+                        GetQuestAssigner(quests[i].type).onComplete.Invoke();
                     }
                 }
 
@@ -196,8 +194,8 @@ public class QuestController : MonoBehaviour
                         for (int e = 0; e < quests[i].questAnimations.Count; e++)
                         {
                             quests[i].questAnimations[e].SetTrigger("questCompletedForce");
-                            GetQuestAssigner(quests[i].type).onComplete.Invoke();
                         }
+                        GetQuestAssigner(quests[i].type).onComplete.Invoke();
                     }
                 }
 

@@ -70,9 +70,20 @@ public class SaveManager : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + "/saveData.json"))
         {
             string loaded_data = File.ReadAllText(Application.persistentDataPath + "/saveData.json");
-            // A file that fails to parse may leave _data null, and only a missing file gets the
-            // defaults.
-            _data = JsonUtility.FromJson(loaded_data, typeof(PlayerData)) as PlayerData;
+            try
+            {
+                _data = JsonUtility.FromJson(loaded_data, typeof(PlayerData)) as PlayerData;
+            }
+            catch (System.ArgumentException)
+            {
+                _data = null;
+            }
+
+            // An empty or unreadable file gets the defaults, as a missing one does.
+            if (_data == null)
+            {
+                LoadDefaultData();
+            }
         }
         else
         {

@@ -54,6 +54,11 @@ public class AchievementTests : GameTest
         AchievementManager.ReportAchievement("SEAL");
         Assert.Equal(new[] { "achievement.fox", "achievement.seal" }, Social.reported.Select(r => r.Key));
         Assert.Equal(new[] { "GONE", "FOX", "SEAL" }, SaveManager.GetAchievements());
+
+        // Checking an achievement keeps progress not yet saved.
+        SaveManager.data.currentLevel = 2;
+        Assert.True(AchievementManager.GetUnlockedAchievement("SEAL"));
+        Assert.Equal(2, SaveManager.data.currentLevel);
     }
 
     [Fact]

@@ -145,6 +145,20 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void ASecondQuestControllerLeavesTheScenesOwnInCharge()
+    {
+        Start();
+        Open("Fox");
+        TakeQuest("Fox");
+        var controller = QuestController.Instance;
+        new GameObject("Second QuestController").AddComponent<QuestController>();
+        Do("wait 1");
+        Assert.Same(controller, QuestController.Instance);
+        Do("click " + Drawn("Fox")[0]);
+        Assert.Equal("1/3", Text("counterLabel"));
+    }
+
+    [Fact]
     public void AnimalCompletedUnlocksOnlyFromTheCurrentLevelAndOnlyOnce()
     {
         Start();

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -23,5 +24,20 @@ public class StartTests : GameTest
         Assert.Equal(0, CameraPanel);
         Do("key Escape");
         Assert.True(Headless.quit);
+    }
+
+    [Fact]
+    public void AnEmptyOrUnreadableSaveStartsOverFromTheDefaults()
+    {
+        Directory.CreateDirectory(Application.persistentDataPath);
+        foreach (var content in new[] { "", "{\"currentLevel\":" })
+        {
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "saveData.json"), content);
+            Start();
+            Assert.True(Clickable("Fox") && Clickable("Seal"));
+            Assert.False(Clickable("Owl"));
+            Open("Fox");
+            Assert.Equal("forest", Scene);
+        }
     }
 }

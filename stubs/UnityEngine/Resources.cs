@@ -49,7 +49,12 @@ namespace UnityEngine
 
         public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj, settings); }
 
-        public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
+        /// <summary>Empty input gives null; JSON that does not parse throws an ArgumentException, as in Unity.</summary>
+        public static object FromJson(string json, Type type)
+        {
+            try { return JsonConvert.DeserializeObject(json, type, settings); }
+            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
+        }
 
         public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
     }
