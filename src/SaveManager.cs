@@ -120,7 +120,7 @@ public class SaveManager : MonoBehaviour
         if (GameData.Instance.map1 == type.map)
         {
             // can only unlock one scene
-            if (data.completedAnimals.Contains((HiddenObjectType)type))
+            if (data.completedAnimals.Contains(type))
             {
                 return;
             }
@@ -131,7 +131,7 @@ public class SaveManager : MonoBehaviour
         else
         {
             // can only unlock one scene
-            if (data.completedAnimalsMap2.Contains((HiddenObjectType)type))
+            if (data.completedAnimalsMap2.Contains(type))
             {
                 return;
             }
@@ -319,8 +319,7 @@ public class SaveManager : MonoBehaviour
     /// </summary>
     public static string[] GetAchievements()
     {
-        var achs = data.achievements;
-        return achs;
+        return data.achievements;
     }
 
     /***** Achievements - END *****/
