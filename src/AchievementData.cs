@@ -49,16 +49,16 @@ public class AchievementAsset : ScriptableObject {
         }
         
         for (int i = 0, l = this.achievements.Count; i < l; i++) {
-            var arch = this.achievements[i];
+            var achievement = this.achievements[i];
 
-            if (arch == null 
-                || arch.ID == null
-                || arch.ID.Length == 0) {
+            if (achievement == null 
+                || achievement.ID == null
+                || achievement.ID.Length == 0) {
                 continue;
             }
 
-            if (arch.ID == ID) {
-                return arch;
+            if (achievement.ID == ID) {
+                return achievement;
             }
         }
 

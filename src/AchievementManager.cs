@@ -88,13 +88,13 @@ public class AchievementManager {
     /// </summary>
     public static bool GetUnlockedAchievement(string ID)
     {
-        Achievement _achievement = GetAchievement(ID);
-        if (_achievement == null)
+        Achievement achievement = GetAchievement(ID);
+        if (achievement == null)
         {
             Debug.Log("Achievement Manager / Achievement: " + ID + " not found!");
             return false;
         }
-        return SaveManager.HasAchievement(_achievement);
+        return SaveManager.HasAchievement(achievement);
     }
 
 }

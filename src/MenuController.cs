@@ -227,14 +227,14 @@ public class MenuController : MonoBehaviour
         float elapsed = 0;
         float duration = 1f;
 
-        Animator _animator = target.GetComponent<Animator>();
+        Animator animator = target.GetComponent<Animator>();
 
         target.localScale = Vector3.zero;
         target.gameObject.SetActive(true);
 
         // The animator is off while growing so it cannot overwrite the scale.
-        if(_animator != null)
-            _animator.enabled = false;
+        if(animator != null)
+            animator.enabled = false;
 
         while (true)
         {
@@ -248,8 +248,8 @@ public class MenuController : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        if(_animator != null)
-            _animator.enabled = true;
+        if(animator != null)
+            animator.enabled = true;
     }
 
     public void CloseApp()
