@@ -11,7 +11,6 @@ public class AchievementBridge : MonoBehaviour {
 		Social.ShowAchievementsUI ();
 	}
 
-    static Action<bool> ie;
     /// <summary>
     /// On successful sign-in, every achievement already in the save is reported again, so unlocks
     /// earned while offline reach the service.
