@@ -19,7 +19,7 @@ public class HelpScreenController : MonoBehaviour
     public GameObject nightForestBackground;
     public GameObject swampsBackground;
     public GameObject australiaBackground;
-    public System.Collections.Generic.List<GameObject> frames;
+    public List<GameObject> frames;
     public AudioClip audioBackToMenuCompleted;
     public AudioClip audioBackToMenuUncompleted;
     public GameObject appleTVMenuHelp;

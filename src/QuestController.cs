@@ -452,8 +452,8 @@ public class Quest
     [HideInInspector] public bool activated;
 
     [HideInInspector] public QuestLabel questLabel;
-    public System.Collections.Generic.List<HiddenObject> hiddenObjects = new System.Collections.Generic.List<HiddenObject>();
-    [HideInInspector] public System.Collections.Generic.List<QuestAnimation> questAnimations = new System.Collections.Generic.List<QuestAnimation>();
+    public List<HiddenObject> hiddenObjects = new List<HiddenObject>();
+    [HideInInspector] public List<QuestAnimation> questAnimations = new List<QuestAnimation>();
 
     public Quest(HiddenObjectType type)
     {
